@@ -60,8 +60,7 @@ namespace CmHttpService
                 // The body must be fully written and the request stream closed before GetResponse,
                 // or the request is not completed.
                 Stream stream = webRequest.GetRequestStream();
-                stream.Write(bytes, 0, bytes.Length);
-                stream.Close();
+                using (stream) stream.Write(bytes, 0, bytes.Length);
                 WebResponse webResponse = webRequest.GetResponse();
                 stream = webResponse.GetResponseStream();
                 using (StreamReader streamReader = new StreamReader(stream, Encoding.UTF8))
