@@ -31,9 +31,9 @@ namespace CmHttpService
                 using (Stream stream = webResponse.GetResponseStream())
                 using (StreamReader streamReader = new StreamReader(stream, Encoding.UTF8))
                 {
-                    string fanhuixml = streamReader.ReadToEnd();
+                    string json = streamReader.ReadToEnd();
                     // A null or empty reply body yields default(T) instead of an error.
-                    return JsonConvert.DeserializeObject<T>(fanhuixml);
+                    return JsonConvert.DeserializeObject<T>(json);
                 }
             }
             catch (Exception ex)
@@ -65,10 +65,10 @@ namespace CmHttpService
                 stream = webResponse.GetResponseStream();
                 using (StreamReader streamReader = new StreamReader(stream, Encoding.UTF8))
                 {
-                    string fanhuixml = streamReader.ReadToEnd();
+                    string json = streamReader.ReadToEnd();
                     stream.Close();
                     webResponse.Close();
-                    return JsonConvert.DeserializeObject<T>(fanhuixml);
+                    return JsonConvert.DeserializeObject<T>(json);
                 }
             }
             catch (Exception ex)
